@@ -3,6 +3,7 @@ namespace Org.Mule.Api.Routing
     using Org.Mule.Api;
     using System;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.Collections.Specialized;
     using System.Web;
 
