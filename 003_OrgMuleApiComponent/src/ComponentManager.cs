@@ -473,11 +473,16 @@ namespace Org.Mule.Api.Component
 
     public object Execute(string assembly, string typeName, string methodName, MuleMessage message, bool isSingleton, IMuleInstrumentation instrumentation)
     {
-      var type = typeof(ComponentLoader);
       // A fresh loader is created inside the loader domain on every call and used through a proxy.
       // Singleton state survives only through its static cache.
-      var remoteDomain = (ComponentLoader)loaderDomain.CreateInstanceAndUnwrap(type.Assembly.FullName, type.FullName, false, BindingFlags.Default, null, new object[] { this.assemblyPath, this.logger, instrumentation }, null, null);
+      var remoteDomain = this.CreateLoader(instrumentation);
       return remoteDomain.ExecuteComponent(assembly, typeName, methodName, message, isSingleton);
+    }
+
+    private ComponentLoader CreateLoader(IMuleInstrumentation instrumentation)
+    {
+      var type = typeof(ComponentLoader);
+      return (ComponentLoader)loaderDomain.CreateInstanceAndUnwrap(type.Assembly.FullName, type.FullName, false, BindingFlags.Default, null, new object[] { this.assemblyPath, this.logger, instrumentation }, null, null);
     }
 
     public void Dispose()
@@ -516,7 +521,9 @@ namespace Org.Mule.Api.Component
 
       if (disposing)
       {
-        // Unloading the domain also discards the singleton cache kept there.
+        // The IDisposable singletons cached in the loader domain are disposed first; unloading the
+        // domain then discards the cache.
+        this.CreateLoader(null).Dispose();
         AppDomain.Unload(this.loaderDomain);
       }
 

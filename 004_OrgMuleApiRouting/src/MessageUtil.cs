@@ -41,8 +41,9 @@ namespace Org.Mule.Api.Routing
             // this.
             string str = message2.InboundProperties.ContainsKey("http.query.params") ? message2.InboundProperties["http.query.params"].ToString().Replace("{", "").Replace("}", "").Replace(" ", "").Replace(",", "&") : string.Empty;
             // An empty or whitespace-only string yields an empty collection rather than parsing,
-            // so QueryStrings is never null.
-            message2.QueryStrings = string.IsNullOrWhiteSpace(str) ? new NameValueCollection() : HttpUtility.ParseQueryString(str);
+            // so QueryStrings is never null. The parsed collection is copied into a plain one,
+            // which can cross into the loader domain.
+            message2.QueryStrings = string.IsNullOrWhiteSpace(str) ? new NameValueCollection() : new NameValueCollection(HttpUtility.ParseQueryString(str));
             return message2;
         }
 
