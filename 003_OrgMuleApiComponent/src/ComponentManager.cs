@@ -729,9 +729,9 @@ namespace Org.Mule.Api.Component
           return null;
         }
 
-        // Reached for object and interface parameters. A null value is rejected before optionality
-        // is considered.
-        if (Nullable.GetUnderlyingType(paramType) == null && argument == null)
+        // Reached for object and interface parameters. A null value is rejected unless the
+        // parameter is optional.
+        if (Nullable.GetUnderlyingType(paramType) == null && argument == null && !param.IsOptional)
         {
           throw new InvalidOperationException(string.Format("The expected parameter '{0}' is missing.", param.Name));
         }
