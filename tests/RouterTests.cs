@@ -44,6 +44,31 @@ namespace Org.Mule.Api.Tests
       Assert.Equal("Execute Method: Order", events[2].Message);
     }
 
+    [Theory]
+    [InlineData(new byte[] { 1, 2 }, new byte[] { 1, 2 })]
+    [InlineData(12, "12")]
+    public void TurnsTheHostMessageIntoAMuleMessage(object payload, object expected)
+    {
+      var hostMessage = new org.mule.api.MuleMessage(payload);
+      hostMessage.setInboundProperty("in", 1);
+      hostMessage.setOutboundProperty("out", "b");
+      hostMessage.setSessionProperty("session", "c");
+      hostMessage.setInvocationProperty("invocation", "d");
+
+      MuleMessage result;
+      using (var router = new Router())
+      {
+        result = (MuleMessage)router.Process(hostMessage, Request("Echo(Org.Mule.Api.MuleMessage message)", new Dictionary<string, object>()), false).Result;
+      }
+
+      Assert.Equal(expected, result.Payload);
+      Assert.Equal("1", result.InboundProperties["in"]);
+      Assert.Equal("b", result.OutboundProperties["out"]);
+      Assert.Equal("c", result.SessionProperties["session"]);
+      Assert.Equal("d", result.InvocationProperties["invocation"]);
+      Assert.True(result.InboundProperties.IsReadOnly);
+    }
+
     [Fact]
     public void DisposingTheRouterDisposesACachedSingleton()
     {
