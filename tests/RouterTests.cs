@@ -24,7 +24,7 @@ namespace Org.Mule.Api.Tests
     {
       var hostMessage = new org.mule.api.MuleMessage("two apples");
       hostMessage.setInboundProperty("source", "shop");
-      hostMessage.setInboundProperty("http.query.params", "{page=3, size=10}");
+      hostMessage.setInboundProperty("http.query.params", "{page=next {3}, 4, size=10}");
       var logs = new List<string>();
       var events = new List<InstrumentationEventArgs>();
 
@@ -36,7 +36,7 @@ namespace Org.Mule.Api.Tests
 
         var result = (MuleMessage)router.Process(hostMessage, request, false).Result;
 
-        Assert.Equal("apple on page 3 for two apples from shop", result.Payload);
+        Assert.Equal("apple on page next {3}, 4 for two apples from shop", result.Payload);
       }
 
       Assert.Equal(new[] { "ordering apple" }, logs);

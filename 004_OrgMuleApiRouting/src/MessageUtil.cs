@@ -5,6 +5,7 @@ namespace Org.Mule.Api.Routing
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Collections.Specialized;
+    using System.Text.RegularExpressions;
     using System.Web;
 
     internal class MessageUtil
@@ -35,11 +36,10 @@ namespace Org.Mule.Api.Routing
             message2.OutboundProperties = GetProperties(message, PropertyType.Outbound);
             message2.SessionProperties = new ReadOnlyDictionary<string, string>(GetProperties(message, PropertyType.Session));
             message2.InvocationProperties = new ReadOnlyDictionary<string, string>(GetProperties(message, PropertyType.Invocation));
-            // The query parameters arrive as a map's text form, e.g. "{a=1, b=2}"; stripping
-            // braces and spaces and turning commas into ampersands gives "a=1&b=2" for parsing.
-            // Values that themselves contain commas, spaces or braces are split or altered by
-            // this.
-            string str = message2.InboundProperties.ContainsKey("http.query.params") ? message2.InboundProperties["http.query.params"].ToString().Replace("{", "").Replace("}", "").Replace(" ", "").Replace(",", "&") : string.Empty;
+            // The query parameters arrive as a map's text form, e.g. "{a=1, b=2}"; stripping the
+            // outer braces and turning each ", " that starts the next name=value pair into an
+            // ampersand gives "a=1&b=2" for parsing. Spaces, commas and braces in a value are kept.
+            string str = message2.InboundProperties.ContainsKey("http.query.params") ? Regex.Replace(Regex.Replace(message2.InboundProperties["http.query.params"].ToString(), @"^\{|\}$", ""), ", (?=[^,=]*=)", "&") : string.Empty;
             // An empty or whitespace-only string yields an empty collection rather than parsing,
             // so QueryStrings is never null. The parsed collection is copied into a plain one,
             // which can cross into the loader domain.
