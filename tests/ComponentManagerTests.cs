@@ -50,6 +50,8 @@ namespace Org.Mule.Api.Tests
     [InlineData("Describe(Org.Mule.Api.Tests.Purchase purchase)", "purchase", "{\"item\":\"pen\",\"Quantity\":2,\"data\":\"AQID\"}", "pen x2 [1,2,3]")]
     [InlineData("Root(System.Xml.XmlDocument document)", "document", "<!-- note --><order id=\"1\"/>", "order")]
     [InlineData("Tag(System.String text, System.Object tag)", "text", "a", "a:none")]
+    [InlineData("Tag(System.String text, System.Object tag)", "tag", "blue", ":blue")]
+    [InlineData("When(System.DayOfWeek day)", "day", "{\"day\":\"Friday\"}", "on Friday")]
     public void BindsArguments(string methodName, string argumentName, string argument, string expected)
     {
       Assert.Equal(expected, this.Run(methodName, argumentName, argument).Payload);
@@ -106,10 +108,28 @@ namespace Org.Mule.Api.Tests
     }
 
     [Fact]
-    public void RestartEmptiesTheSingletonCache()
+    public void ConcurrentCallsOfASingletonShareItsMethodCache()
     {
       this.Run("Next()", isSingleton: true);
+      for (int round = 0; round < 50; round++)
+      {
+        var methodName = "Greet(System.String name" + round + ")";
+        System.Threading.Tasks.Parallel.For(0, 8, i => this.Run(methodName, isSingleton: true));
+      }
+    }
+
+    [Fact]
+    public void RestartEmptiesTheSingletonCacheAndUnloadsTheOldDomain()
+    {
+      var logs = new List<string>();
+      this.router.MessageLogged += (sender, e) => logs.Add(e.Message);
+      this.Run("Next()", isSingleton: true);
+      var oldDomain = this.manager.LoaderDomain;
+
       this.manager.Restart();
+
+      Assert.Equal(new[] { "disposed" }, logs);
+      Assert.ThrowsAny<Exception>(() => oldDomain.FriendlyName);
       Assert.Equal("1/1", this.Run("Next()", isSingleton: true).Payload);
     }
   }

@@ -56,6 +56,11 @@ namespace Org.Mule.Api.Tests
       return text + ":" + (tag ?? "none");
     }
 
+    public string When(DayOfWeek? day)
+    {
+      return "on " + day;
+    }
+
     public string Wrap(object value)
     {
       return "[" + value + "]";

@@ -95,14 +95,18 @@ namespace Org.Mule.Api.Component
       if (isSingleton && cachedComponents.ContainsKey(type))
       {
         componentInstance = cachedComponents[type].ComponentInstance;
-        if (!cachedComponents[type].Methods.ContainsKey(methodName))
+        // The method cache is a plain dictionary shared by concurrent calls, so it is locked.
+        lock (cachedComponents[type].Methods)
         {
-          method = MethodLookUp(componentInstance, methodName, message);
-          cachedComponents[type].Methods.Add(methodName, new CachedMethod(method));
-        }
-        else
-        {
-          method = cachedComponents[type].Methods[methodName].MethodInstance;
+          if (!cachedComponents[type].Methods.ContainsKey(methodName))
+          {
+            method = MethodLookUp(componentInstance, methodName, message);
+            cachedComponents[type].Methods.Add(methodName, new CachedMethod(method));
+          }
+          else
+          {
+            method = cachedComponents[type].Methods[methodName].MethodInstance;
+          }
         }
       }
       else
@@ -194,15 +198,15 @@ namespace Org.Mule.Api.Component
             return message;
           }
 
-          // Waits up to 60 seconds; a faulted task throws and is reported by the catch below. A
-          // result found through the Result property falls through to JSON serialization, so a
-          // string result becomes a quoted JSON string.
+          // Waits up to 60 seconds; a task still running then, or a faulted task, throws and is
+          // reported by the catch below. A result found through the Result property falls through
+          // to JSON serialization, so a string result becomes a quoted JSON string.
           var taskResult = response as System.Threading.Tasks.Task;
           if (taskResult != null)
           {
-            if (!taskResult.IsCompleted)
+            if (!taskResult.IsCompleted && !taskResult.Wait(TimeSpan.FromSeconds(60)))
             {
-              taskResult.Wait(TimeSpan.FromSeconds(60));
+              throw new TimeoutException("The task did not complete within 60 seconds.");
             }
 
             var property = taskResult.GetType().GetProperty("Result");
@@ -387,6 +391,7 @@ namespace Org.Mule.Api.Component
 
     public void Init(string workingDirectory, string assemblyPath, bool fullTrust, IMuleLogger logger)
     {
+      bool restarting = this.loaderDomain != null;
       this.workingDirectory = workingDirectory;
       this.path = Path.GetDirectoryName(assemblyPath);
       this.assemblyPath = assemblyPath;
@@ -439,6 +444,13 @@ namespace Org.Mule.Api.Component
       // which is why ComponentManager is serializable. The copy there sees field values as they
       // were at this call.
       this.loaderDomain.AssemblyResolve += (o, e) => { return ResolveAssemblyFrom(e.Name, path); };
+      // The handlers below read the working directory when they run, so the ones added by the
+      // first Init serve a restart too.
+      if (restarting)
+      {
+        return;
+      }
+
       // Types crossing back from the loader domain must also resolve in this domain, from the
       // working directory.
       AppDomain.CurrentDomain.AssemblyResolve += (o, e) => { return ResolveAssemblyFrom(e.Name, this.workingDirectory); };
@@ -458,11 +470,13 @@ namespace Org.Mule.Api.Component
     }
 
     /// <summary>
-    /// Builds a new loader domain with the same settings, and therefore with an empty singleton
-    /// cache.
+    /// Disposes the cached singletons and unloads the loader domain, then builds a new one with the
+    /// same settings, and therefore with an empty singleton cache.
     /// </summary>
     public void Restart()
     {
+      this.CreateLoader(null).Dispose();
+      AppDomain.Unload(this.loaderDomain);
       this.Init(this.workingDirectory, this.assemblyPath, this.fullTrust, this.logger);
     }
 
@@ -736,12 +750,13 @@ namespace Org.Mule.Api.Component
           throw new InvalidOperationException(string.Format("The expected parameter '{0}' is missing.", param.Name));
         }
 
-        if (param.IsOptional)
+        if (param.IsOptional && !paramType.IsInstanceOfType(argument))
         {
-          // Type.Missing makes Invoke use the parameter's default value.
+          // Type.Missing makes Invoke use the parameter's default value when no fitting value is
+          // supplied.
           return System.Type.Missing;
         }
-        else if (param.ParameterType == typeof(object))
+        else if (paramType.IsInstanceOfType(argument))
         {
           return argument;
         }
@@ -844,10 +859,16 @@ namespace Org.Mule.Api.Component
         if (type != null)
         {
           // A blank value for a nullable type gives null. Otherwise conversion uses the current
-          // culture, as does the converter below.
+          // culture, as does the converter below, which also serves enums and the types that
+          // ChangeType can't convert to, such as Guid.
           if (string.IsNullOrWhiteSpace(value))
           {
             return null;
+          }
+
+          if (type.IsEnum || !typeof(IConvertible).IsAssignableFrom(type))
+          {
+            return TypeDescriptor.GetConverter(type).ConvertFrom(value);
           }
 
           return Convert.ChangeType(value, type);
