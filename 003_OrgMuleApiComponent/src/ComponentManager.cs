@@ -280,7 +280,7 @@ namespace Org.Mule.Api.Component
           // Only the first token, the full type name, is compared, ignoring case. By-ref and
           // nullable parameters are matched by their underlying type, so "System.Int32" fits both
           // ref int and int?.
-          var parameters = arguments[i].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+          var tokens = arguments[i].Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
           var typeInfo = methodParams[i].ParameterType;
 
           var paramType = typeInfo.IsByRef ? typeInfo.GetElementType() : typeInfo;
@@ -290,7 +290,7 @@ namespace Org.Mule.Api.Component
             paramType = nullableType;
           }
 
-          if (!parameters[0].Equals(paramType.ToString(), StringComparison.InvariantCultureIgnoreCase))
+          if (!tokens[0].Equals(paramType.ToString(), StringComparison.InvariantCultureIgnoreCase))
           {
             return false;
           }
@@ -489,8 +489,8 @@ namespace Org.Mule.Api.Component
     {
       // A fresh loader is created inside the loader domain on every call and used through a proxy.
       // Singleton state survives only through its static cache.
-      var remoteDomain = this.CreateLoader(instrumentation);
-      return remoteDomain.ExecuteComponent(assembly, typeName, methodName, message, isSingleton);
+      var loader = this.CreateLoader(instrumentation);
+      return loader.ExecuteComponent(assembly, typeName, methodName, message, isSingleton);
     }
 
     private ComponentLoader CreateLoader(IMuleInstrumentation instrumentation)
@@ -578,7 +578,7 @@ namespace Org.Mule.Api.Component
     private static object GetCollection(System.Type paramType, object argument)
     {
       var genericArgument = paramType;
-      object convertedType;
+      object convertedValue;
       if (paramType.IsGenericType)
       {
         genericArgument = paramType.GetGenericArguments()[0];
@@ -601,7 +601,7 @@ namespace Org.Mule.Api.Component
           }
         }
 
-        convertedType = list;
+        convertedValue = list;
       }
       else if (paramType.IsArray)
       {
@@ -612,32 +612,32 @@ namespace Org.Mule.Api.Component
         }
 
         Array sourceArray = (Array)argument;
-        int sourceLenght = sourceArray.Length;
+        int sourceLength = sourceArray.Length;
 
-        var destinationArray = Array.CreateInstance(paramType.GetElementType(), sourceLenght);
-        for (int n = 0; n < sourceLenght; n++)
+        var destinationArray = Array.CreateInstance(paramType.GetElementType(), sourceLength);
+        for (int n = 0; n < sourceLength; n++)
         {
           destinationArray.SetValue(sourceArray.GetValue(n), n);
         }
 
-        convertedType = destinationArray;
+        convertedValue = destinationArray;
       }
       else
       {
-        convertedType = argument;
+        convertedValue = argument;
       }
 
-      return convertedType;
+      return convertedValue;
     }
 
     private static object GetParamFromMuleMessageProps(ParameterInfo param, MuleMessage message)
     {
       // SingleOrDefault throws if the parameter carries more than one MuleMessage attribute.
-      MuleMessageAttribute muleMessage = param.GetCustomAttributes(typeof(MuleMessageAttribute), true).Cast<MuleMessageAttribute>().SingleOrDefault();
+      MuleMessageAttribute muleMessageAttribute = param.GetCustomAttributes(typeof(MuleMessageAttribute), true).Cast<MuleMessageAttribute>().SingleOrDefault();
 
-      if (muleMessage != null)
+      if (muleMessageAttribute != null)
       {
-        switch (muleMessage.From)
+        switch (muleMessageAttribute.From)
         {
           case MessagePart.Payload:
             return message.InboundProperties.Keys.Contains(param.Name) ? message.InboundProperties[param.Name] : null;
@@ -788,7 +788,7 @@ namespace Org.Mule.Api.Component
       }
     }
 
-    private static object ConvertComplexType(System.Type param, string value)
+    private static object ConvertComplexType(System.Type paramType, string value)
     {
       object convertedValue = null;
       try
@@ -796,22 +796,22 @@ namespace Org.Mule.Api.Component
         // Strict deserialization is tried first. On failure, the type needs a parameterless
         // constructor; public properties are matched to JSON names ignoring case and converted one
         // by one. A value that is not a JSON object leaves a default instance.
-        convertedValue = JsonConvert.DeserializeObject(value, param);
+        convertedValue = JsonConvert.DeserializeObject(value, paramType);
       }
       catch
       {
-        convertedValue = Activator.CreateInstance(param);
+        convertedValue = Activator.CreateInstance(paramType);
         var datum = JsonConvert.DeserializeObject(value);
         if (datum is Newtonsoft.Json.Linq.JObject)
         {
           Newtonsoft.Json.Linq.JObject jsonObject = (Newtonsoft.Json.Linq.JObject)datum;
-          foreach (var parameter in jsonObject.Properties())
+          foreach (var jsonProperty in jsonObject.Properties())
           {
             // Throws if two properties differ only by case.
-            var field = param.GetProperties().SingleOrDefault(x => x.Name.ToUpperInvariant() == parameter.Name.ToUpperInvariant());
-            if (field != null)
+            var property = paramType.GetProperties().SingleOrDefault(x => x.Name.ToUpperInvariant() == jsonProperty.Name.ToUpperInvariant());
+            if (property != null)
             {
-              field.SetValue(convertedValue, GetParamValueFromString(field.PropertyType, parameter.Value.ToString()), null);
+              property.SetValue(convertedValue, GetParamValueFromString(property.PropertyType, jsonProperty.Value.ToString()), null);
             }
           }
         }
@@ -826,36 +826,36 @@ namespace Org.Mule.Api.Component
       return type.IsValueType || type == typeof(string) || type == typeof(XmlDocument) || typeof(IDictionary).IsAssignableFrom(type);
     }
 
-    private static object GetArrayValue(Type param, string value)
+    private static object GetArrayValue(Type paramType, string value)
     {
-      if (param == typeof(byte[]))
+      if (paramType == typeof(byte[]))
       {
         // Expects Base64: "AQID" gives the bytes 1, 2, 3.
         return Convert.FromBase64String(value);
       }
       else
       {
-        return JsonConvert.DeserializeObject(value, param);
+        return JsonConvert.DeserializeObject(value, paramType);
       }
     }
 
-    private static object GetParamValueFromString(Type param, string value)
+    private static object GetParamValueFromString(Type paramType, string value)
     {
-      if (param == typeof(string))
+      if (paramType == typeof(string))
       {
         return value;
       }
-      else if (IsComplexType(param))
+      else if (IsComplexType(paramType))
       {
-        return ConvertComplexType(param, value);
+        return ConvertComplexType(paramType, value);
       }
-      else if (param.IsArray)
+      else if (paramType.IsArray)
       {
-        return GetArrayValue(param, value);
+        return GetArrayValue(paramType, value);
       }
       else
       {
-        var type = Nullable.GetUnderlyingType(param);
+        var type = Nullable.GetUnderlyingType(paramType);
         if (type != null)
         {
           // A blank value for a nullable type gives null. Otherwise conversion uses the current
@@ -877,7 +877,7 @@ namespace Org.Mule.Api.Component
         {
           // Handles enums by name and primitive types. A type without a string converter throws
           // NotSupportedException.
-          var converter = TypeDescriptor.GetConverter(param);
+          var converter = TypeDescriptor.GetConverter(paramType);
           return converter.ConvertFrom(value);
         }
       }
