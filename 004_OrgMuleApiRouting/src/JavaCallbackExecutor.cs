@@ -37,11 +37,11 @@ namespace Org.Mule.Api.Routing
     }
 
     /// <summary>
-    /// Converting a null executor throws, because the method group is bound to e.
+    /// Converting a null executor throws, because the method group is bound to the executor.
     /// </summary>
-    public static implicit operator Action<object>(JavaCallbackExecutor e)
+    public static implicit operator Action<object>(JavaCallbackExecutor executor)
     {
-      return e.RunJavaCallback;
+      return executor.RunJavaCallback;
     }
   }
 
